@@ -1,0 +1,11 @@
+namespace Bravora.Core.Configuration
+{
+    /// <summary>
+    /// Adult or child mannequin profile.
+    /// </summary>
+    public enum ManekenType
+    {
+        Adult,
+        Child
+    }
+}
