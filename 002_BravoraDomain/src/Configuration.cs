@@ -1,4 +1,4 @@
-namespace Bravora.Domain
+namespace Bravora.Domain.Snapshot
 {
 	/// <summary>
 	/// Scoring parameters; the defaults hold unless a caller sets them.

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ServiceStack;
 using ServiceStack.OrmLite;
+using Bravora.Domain.Utils;
 
 namespace Bravora.DataAccess
 {

@@ -77,7 +77,7 @@ namespace Bravora.Core.Actors.Network
                 // An empty read still produces an empty ByteString for the parent.
                 var received = new byte[length];
                 serialPort.Read(received, 0, length);
-                parent.Tell(ByteString.Create(received));
+                parent.Tell(ByteString.FromBytes(received));
                 await Task.Delay(10);
             }
         }

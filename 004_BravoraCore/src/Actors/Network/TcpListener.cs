@@ -88,7 +88,7 @@ namespace Bravora.Core.Actors.Network
                         return;
                     }
 
-                    parent.Tell(ByteString.Create(received));
+                    parent.Tell(ByteString.FromBytes(received));
                 }
                 else
                 {

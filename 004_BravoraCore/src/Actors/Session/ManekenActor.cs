@@ -12,9 +12,7 @@ namespace Bravora.Core.Actors.Session
     /// <summary>
     /// Tracks one mannequin's CPR session; all sessions read the same shared configuration.
     /// </summary>
-    internal class ManekenActor : TypedActor,
-        IHandle<string>,
-        IHandle<ManekensDataMessage>
+    internal class ManekenActor : ReceiveActor
     {
         private readonly IActorRef viewActor;
         private readonly CprSession session;
@@ -31,6 +29,8 @@ namespace Bravora.Core.Actors.Session
             };
             // The session starts when the actor is built, not when the first data arrives.
             session.Start();
+            Receive<string>(Handle);
+            Receive<ManekensDataMessage>(Handle);
         }
 
         public static Props Props(string sessionid,KeyValuePair<string,Student> manekenStudentPair, IActorRef viewActor)
