@@ -63,16 +63,23 @@ namespace Bravora.Core.Utils
         }
 
         /// <summary>
-        /// Connect with a timeout: on timeout the socket is closed, so the caller cannot reuse it.
+        /// Connect with a timeout: on timeout or refusal the socket is closed, so the caller cannot reuse it.
         /// </summary>
         public static bool Connect(this Socket socket, EndPoint endpoint, TimeSpan timeout)
         {
             var result = socket.BeginConnect(endpoint, null, null);
             var success = result.AsyncWaitHandle.WaitOne(timeout, true);
-            if (success)
+            try
             {
-                socket.EndConnect(result);
-                return true;
+                if (success)
+                {
+                    socket.EndConnect(result);
+                    return true;
+                }
+            }
+            catch (SocketException)
+            {
+                // refused at once: nothing listens there
             }
 
             socket.Close();
