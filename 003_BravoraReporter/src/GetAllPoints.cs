@@ -1,6 +1,5 @@
 using Bravora.Domain;
 using Bravora.Domain.Session;
-using Bravora.Domain.Visualization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Bravora.Core.Configuration;
-using Bravora.Domain.Visualization;
 using Bravora.Reporter.Tables;
 using HtmlAgilityPack;
 using Newtonsoft.Json;
