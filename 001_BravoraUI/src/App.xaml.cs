@@ -1,6 +1,7 @@
 using Bravora.UI.Properties;
-using Bravora.UI.ViewModels.Multi.AdministrationExam;
 using System.Collections.Generic;
+using System.Windows;
+using Bravora.UI.Common.Scripts;
 
 namespace Bravora.UI
 {
@@ -13,5 +14,15 @@ namespace Bravora.UI
         /// This field can be reached from anywhere by casting Application.Current to App.
         /// </summary>
         public List<string> SelectedDummies;
+
+        private void TextBox_GotFocus(object sender, RoutedEventArgs e)
+        {
+            KeyBoardHelper.ShowKeyBoard();
+        }
+
+        private void TextBox_LostFocus(object sender, RoutedEventArgs e)
+        {
+            KeyBoardHelper.HideKeyBoard();
+        }
     }
 }

@@ -157,7 +157,10 @@ namespace Bravora.UI.Common
             PrintUnselectedDoc = "Сначала выберите документ.",
             DeleteSessionRequest = "Вы действительно хотите удалить данные сессии?",
             VentilationRate = "Скорость вдоха",
-            Mls = "с"
+            Mls = "с",
+            Apply = "ОК",
+            LanguageSwitch = "English",
+            Loading = "Загрузка..."
         };
 
         public Language eng = new Language()
@@ -261,7 +264,10 @@ namespace Bravora.UI.Common
             PrintUnselectedDoc = "Please select a document.",
             DeleteSessionRequest = "Do you want ot remove session data?",
             VentilationRate = "Inspiratory rate",
-            Mls = "s"
+            Mls = "s",
+            Apply = "OK",
+            LanguageSwitch = "Русский",
+            Loading = "Loading..."
         };
     }
 
@@ -372,5 +378,8 @@ namespace Bravora.UI.Common
         public string DeleteSessionRequest { get; set; }
         public string VentilationRate { get; set; }
         public string Mls { get; set; }
+        public string Apply { get; set; }
+        public string LanguageSwitch { get; set; }
+        public string Loading { get; set; }
     }
 }

@@ -1,15 +1,11 @@
 using System;
 using Bravora.Core;
 using Bravora.Core.Controllers;
-using Bravora.Domain.Point;
 using Bravora.Domain.Session;
 using Bravora.UI.Common;
-using Bravora.UI.CreatorViewModels;
 using Bravora.UI.Navigation;
 using GalaSoft.MvvmLight.Messaging;
 using Bravora.Core.Utils;
-using Bravora.Domain.Infrastructure;
-using Bravora.UI.Strategy;
 using Bravora.UI.ViewModels.Infrastructure;
 using Bravora.UI.ViewModels.Multi;
 using Bravora.UI.ViewModels.Single;
@@ -150,13 +146,13 @@ namespace Bravora.UI.ViewModels
                 {
                     // The manikin is switched off before the exam view is rebuilt, so the new exam
                     // starts from an off state.
-                    medicalSystem.Controller<ManekenController>().Send(Commands.COM_MANEKEN_OFF);
+                    medicalSystem.Controller<ManekenController>().Send(Commands.Stop);
                     OpenMenuItem(EPracticeMenu.Exam);
                     break;
                 }
                 case  "StartExam":
                 {
-                    medicalSystem.Controller<ManekenController>().Send(Commands.COM_MANEKEN_ON);
+                    medicalSystem.Controller<ManekenController>().Send(Commands.StartExam);
                     // Menu is locked while an exam runs, so the content cannot be swapped
                     // mid-exam.
                     UpdateMenuState(false);
@@ -164,7 +160,7 @@ namespace Bravora.UI.ViewModels
                 }
                 case  "StopExam":
                 {
-                    medicalSystem.Controller<ManekenController>().Send(Commands.COM_MANEKEN_OFF);
+                    medicalSystem.Controller<ManekenController>().Send(Commands.Stop);
                     UpdateMenuState(true);
                     break;
                 }

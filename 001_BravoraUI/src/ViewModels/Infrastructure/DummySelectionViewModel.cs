@@ -125,11 +125,11 @@ namespace Bravora.UI.ViewModels.Infrastructure
         {
             switch (responseMessage.Type)
             {
-                case ResponseMessage.ConnectionStatus.Success:
+                case ResponseMessage.ConnectionStatus.Reconnected:
                     DispatcherHelper.CheckBeginInvokeOnUI(()=>FillDummies(responseMessage.State));
                     ConnectionStatus = "";
                     break;
-                case ResponseMessage.ConnectionStatus.PortIsUsed:
+                case ResponseMessage.ConnectionStatus.Failed:
                     ConnectionStatus = LanguageLocalisation.getInstance().ConnectionStatus;
                     DispatcherHelper.CheckBeginInvokeOnUI(() => AvailableDummies.Clear());
                     break;

@@ -256,8 +256,8 @@ namespace Bravora.UI.ViewModels.Infrastructure
 
         public void MainWindow_Closing(object sender, CancelEventArgs e)
         {
-            // Sends FireKills to the manikin controller when the window closes.
-            medicalSystem.Controller<ManekenController>().Send(Commands.FireKills);
+            // Sends Disconnection to the manikin controller when the window closes.
+            medicalSystem.Controller<ManekenController>().Send(Commands.Disconnection);
         }
     }
 }

@@ -59,7 +59,7 @@ namespace Bravora.UI.ViewModels.Infrastructure
             // to decide whether to restore.
             settingsCache = new Dictionary<ManekenType, Dictionary<string, object>>
             {
-                [ManekenType.Infant] = CreateDefaultDictionary(),
+                [ManekenType.Child] = CreateDefaultDictionary(),
                 [ManekenType.Adult] = CreateDefaultDictionary()
             };
 
@@ -272,7 +272,7 @@ namespace Bravora.UI.ViewModels.Infrastructure
             CoreConfiguration.Default.CprConfiguration.ReanimationMinutes = ExamMinutes;
             CoreConfiguration.Default.ManekenType = SelectedDummyType;
             CoreConfiguration.Default.Save();
-            medicalSystem.Controller<ManekenController>().Send(SelectedDummyType == ManekenType.Infant ? Commands.ApplyInfantConfigurations : Commands.ApplyAdultConfigurations);
+            medicalSystem.Controller<ManekenController>().Send(SelectedDummyType == ManekenType.Child ? Commands.CHILD : Commands.ADULT);
         }
     }
 }

@@ -176,7 +176,7 @@ namespace Bravora.UI.ViewModels.Multi
             // The alive or dead signal depends only on the selected mannequin's efficiency, with a
             // threshold above 85. History counts 85 as alive, so exactly 85 differs between the
             // two.
-            medicalSystem.Controller<ManekenController>().Send(SelectedDummy.TotalEfficiency > 85 ? Commands.DummyAlive : Commands.DummyDead);
+            medicalSystem.Controller<ManekenController>().Send(SelectedDummy?.TotalEfficiency > 85 ? Commands.DummyAlive : Commands.DummyDead);
 
             if (isRestartSessionCommand)
             {

@@ -77,7 +77,7 @@ namespace Bravora.UI.ViewModels.Single
                 IsExamStarted = true;
                 OnPropertyChanged("IsExamStarted");
                 Messenger.Send("StartExam");
-                medicalSystem.Controller<ManekenController>().Send(Commands.Maneken_ExamStart);
+                medicalSystem.Controller<ManekenController>().Send(Commands.StartExam);
             }, obj => CanNavigate);
 
             StopExamCommand = new Command(obj =>
@@ -90,7 +90,7 @@ namespace Bravora.UI.ViewModels.Single
                 OnPropertyChanged("IsExamStarted");
                 Messenger.Send("StopExam");
 
-                medicalSystem.Controller<ManekenController>().Send(Commands.Maneken_ExamFinish);
+                medicalSystem.Controller<ManekenController>().Send(Commands.Stop);
             }, obj => !CanNavigate);
             messenger.Register<string>(this, Handler);
 
@@ -120,7 +120,7 @@ namespace Bravora.UI.ViewModels.Single
             Messenger.Send("ExamResult");
             Messenger.Send(this.sessionId);
             Messenger.Send(Dummy);
-            medicalSystem.Controller<ManekenController>().Send(Dummy.TotalEfficiency >= 85 ? Commands.Maneken_ExamFinishSuccessfully : Commands.Maneken_ExamFinishUnsuccessfully);
+            medicalSystem.Controller<ManekenController>().Send(Dummy.TotalEfficiency >= 85 ? Commands.DummyAlive : Commands.DummyDead);
 
 
         }

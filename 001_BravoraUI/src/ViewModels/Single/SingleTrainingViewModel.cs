@@ -262,7 +262,7 @@ namespace Bravora.UI.ViewModels.Single
                     Localisation = new Language();
                     break;
                 case "Back":
-                    DummyController.Send(Commands.Maneken_ExamFinish);
+                    DummyController.Send(Commands.Stop);
                     StopSessionWithoutSaving();
                     Dummy.CleanCharts();
                     break;
@@ -270,7 +270,7 @@ namespace Bravora.UI.ViewModels.Single
                     Dummy.CleanCharts();
                     sessionId = Guid.NewGuid().ToString();
                     SessionController.StartSession<StartSessionMessage>(new StartSessionMessage(sessionId, SelectedDummiesKeeper.StudentsDummiesIds, this));
-                    DummyController.Send(Commands.Maneken_TrainingStart);
+                    DummyController.Send(Commands.Start);
                     break;
                 case "RestartTraining":
                     // The new session must start only after the old one has ended, so it is queued
@@ -279,8 +279,8 @@ namespace Bravora.UI.ViewModels.Single
                     {
                         sessionId = Guid.NewGuid().ToString();
                         SessionController.StartSession<StartSessionMessage>(new StartSessionMessage(sessionId, SelectedDummiesKeeper.StudentsDummiesIds, this));
-                        DummyController.Send(Commands.Maneken_ExamFinish);
-                        DummyController.Send(Commands.Maneken_TrainingStart);
+                        DummyController.Send(Commands.Stop);
+                        DummyController.Send(Commands.Start);
                     };
                     Dummy.CleanCharts();
                     StopSessionWithoutSaving();
@@ -297,7 +297,7 @@ namespace Bravora.UI.ViewModels.Single
                         });
                         // Same 85 threshold as the exam screen for choosing the success or failure
                         // signal to the manikin.
-                        DummyController.Send(Dummy.TotalEfficiency >= 85 ? Commands.Maneken_ExamFinishSuccessfully : Commands.Maneken_ExamFinishUnsuccessfully);
+                        DummyController.Send(Dummy.TotalEfficiency >= 85 ? Commands.DummyAlive : Commands.DummyDead);
                     };
                     // Stops with saving enabled; the queued action then reads the stored session
                     // by the same id.

@@ -10,7 +10,6 @@ using Bravora.UI.Common;
 using Microsoft.Win32;
 using Bravora.UI.Common.Scripts;
 using Bravora.UI.Common.Scripts.Handbook;
-using Bravora.UI.ViewModels.AdminPanel.Questions;
 
 namespace Bravora.UI.Views.Theory
 {
