@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Media;
 using Autofac;
 using Bravora.Core.Configuration;
+using Bravora.UI.Common.Scripts;
 using Bravora.UI.ViewModels.Infrastructure;
 using GalaSoft.MvvmLight.Threading;
 
@@ -38,6 +39,7 @@ namespace Bravora.UI.Views
             builder.RegisterAssemblyModules(AppDomain.CurrentDomain.GetAssemblies());
             container = builder.Build();
             DispatcherHelper.Initialize();
+            Paths.InitializeDirectory();
         }
 
         /// <summary>
