@@ -93,11 +93,6 @@ namespace Syncfusion.UI.Xaml.Charts
         protected override Freezable CreateInstanceCore() => new FastLineSeries();
     }
 
-    public class LineSeries : ChartSeries
-    {
-        protected override Freezable CreateInstanceCore() => new LineSeries();
-    }
-
     [System.Windows.Markup.ContentProperty(nameof(Series))]
     public class SfChart : FrameworkElement
     {

@@ -17,7 +17,7 @@ namespace Bravora.Tests
         /// <summary>
         /// A frame ends with the byte that makes the whole frame check to zero.
         /// </summary>
-        public static byte[] Frame(byte start, params byte[] body)
+        private static byte[] Frame(byte start, params byte[] body)
         {
             var frame = new[] { start }.Concat(body).ToArray();
             return frame.Concat(new[] { frame.ComputeChecksum8() }).ToArray();
