@@ -173,6 +173,10 @@ namespace Bravora.UI.ViewModels.Multi
 
         public void OnSessionEnd()
         {
+            // As after the single exam: the menu is unlocked and the hub gets Stop before the
+            // verdict. The end of a session stopped by a restart leaves the new exam locked.
+            if (!isRestartSessionCommand)
+                Messenger.Send("StopExam");
             // The alive or dead signal depends only on the selected mannequin's efficiency, with a
             // threshold above 85. History counts 85 as alive, so exactly 85 differs between the
             // two.
@@ -196,10 +200,10 @@ namespace Bravora.UI.ViewModels.Multi
                 }
 
                 CurrentContent = new MultiExamResultViewModel(NavigationService, Messenger,DummiesCollection);
+                // Cleared after the exam's own end, so a later stop before a new start sends an
+                // empty id. The end of a session stopped by a restart keeps the new session's id.
+                sessionId = "";
             }
-
-            // Cleared after every end, so a later stop before a new start sends an empty id.
-            sessionId = "";
         }
 
         private void CreateDummies()

@@ -57,17 +57,17 @@ namespace Bravora.UI.Views.Theory
             if (TreeViewMain.SelectedItem == null)
                 return;
             var selectedItem = TreeViewMain.SelectedItem as BrowserPage;
-            if (selectedItem == null)
+            // Folder nodes carry an empty Url and leave the current image as it is; file nodes
+            // carry the file's full path.
+            if (selectedItem == null || String.IsNullOrEmpty(selectedItem.Url))
                 return;
-            // The Url must be an absolute URI, otherwise the Uri constructor throws here,
-            // unguarded.
             ImageViewer.Source = new BitmapImage(new Uri(selectedItem.Url));
         }
 
         private void Zoom_Click(object sender, RoutedEventArgs e)
         {
             var selectedItem = TreeViewMain.SelectedItem as BrowserPage;
-            if (selectedItem == null)
+            if (selectedItem == null || String.IsNullOrEmpty(selectedItem.Url))
                 return;
             (DataContext as GalleryViewModel).ZoomAction?.Invoke(
                 new BitmapImage(new Uri(selectedItem.Url)));

@@ -26,10 +26,10 @@ namespace Bravora.UI.Views.Theory
         public void treeViewMain_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e) {
             if (TreeViewMain.SelectedItem == null)
                 return;
-            // Only BrowserPage items load a video. Other tree nodes, such as groups, leave the
-            // current video as it is.
+            // Only BrowserPage items with a Url load a video. Other tree nodes, and folder nodes
+            // with their empty Url, leave the current video as it is.
             var page = TreeViewMain.SelectedItem as BrowserPage;
-            if (page == null)
+            if (page == null || string.IsNullOrEmpty(page.Url))
                 return;
             // The cast requires the DataContext to be a VideosViewModel. Setting Source reaches
             // the MediaElement through its Source binding.
