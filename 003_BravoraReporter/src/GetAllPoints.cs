@@ -126,14 +126,14 @@ namespace Bravora.Reporter
                             continue;
                         }
 
-                        // On a fall, the four points are added in descending x order (4/5 first),
-                        // so along this segment x does not increase.
+                        // On a fall, the four points are added in ascending x order too (1/5
+                        // first), so the line falls smoothly.
                         if (point.y < finalPoints[counter - 1].y)
                         {
-                            finalPoints.Add(new Point() { x = finalPoints[counter - 1].x + (differenceX / 5) * 4, y = finalPoints[counter - 1].y + (difference / 5) * 4 });
-                            finalPoints.Add(new Point() { x = finalPoints[counter - 1].x + (differenceX / 5) * 3, y = finalPoints[counter - 1].y + (difference / 5) * 3 });
-                            finalPoints.Add(new Point() { x = finalPoints[counter - 1].x + (differenceX / 5) * 2, y = finalPoints[counter - 1].y + (difference / 5) * 2 });
                             finalPoints.Add(new Point() { x = finalPoints[counter - 1].x + differenceX / 5, y = finalPoints[counter - 1].y + difference / 5 });
+                            finalPoints.Add(new Point() { x = finalPoints[counter - 1].x + (differenceX / 5) * 2, y = finalPoints[counter - 1].y + (difference / 5) * 2 });
+                            finalPoints.Add(new Point() { x = finalPoints[counter - 1].x + (differenceX / 5) * 3, y = finalPoints[counter - 1].y + (difference / 5) * 3 });
+                            finalPoints.Add(new Point() { x = finalPoints[counter - 1].x + (differenceX / 5) * 4, y = finalPoints[counter - 1].y + (difference / 5) * 4 });
                         }
 
                         else
