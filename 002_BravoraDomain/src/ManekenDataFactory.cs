@@ -22,7 +22,7 @@ namespace Bravora.Domain
 		}
 
 
-		public static ManekenData CreateDirectData(int id, int compression, int compressionRate, int ventilation, int ventilationRate, bool hands, DateTime date)
+		public static ManekenData CreateDirectData(int id, int compression, int compressionRate, int ventilation, float ventilationRate, bool hands, DateTime date)
 		{
 			return new ManekenData(id, compression, compressionRate, ventilation, ventilationRate, hands, date);
 		}

@@ -122,8 +122,6 @@ namespace Bravora.DataAccess
                                 // cycle order.
                                 newData.AddRange(cycle.CprActions.SelectNestedCollections(_ => _.Data));
                             }
-                            // CompressionRate and VentilationRate are not copied here, so saved
-                            // rows keep their default of 0.
                             db.InsertAll(
                                 newData.Select(
                                     _ => new Models.ManekenData()
@@ -131,7 +129,9 @@ namespace Bravora.DataAccess
                                         SessionId = databaseMemory.Id,
                                         DateTime = _.DateTime,
                                         Compression = _.Compression,
+                                        CompressionRate = _.CompressionRate,
                                         Ventilation = _.Ventilation,
+                                        VentilationRate = _.VentilationRate,
                                         Hand = _.Hands
                                     }));
 

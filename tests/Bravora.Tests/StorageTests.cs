@@ -30,7 +30,7 @@ namespace Bravora.Tests
             int[] compressions = { 0, 20, 50, 30, 10, 25, 48, 0, 0, 0, 0, 0, 0, 0, 35 };
             int[] ventilations = { 0, 0, 0, 0, 0, 0, 0, 0, 300, 500, 0, 0, 400, 0, 0 };
             for (var i = 0; i < compressions.Length; i++)
-                session.Write(ManekenDataFactory.CreateDirectData(2, compressions[i], 0, ventilations[i], 0, i % 2 == 0, t.AddTicks(i * 3_000_001L)));
+                session.Write(ManekenDataFactory.CreateDirectData(2, compressions[i], 100 + i, ventilations[i], 0.5f * i, i % 2 == 0, t.AddTicks(i * 3_000_001L)));
             if (stop) session.Stop();
             return session;
         }
@@ -61,9 +61,9 @@ namespace Bravora.Tests
             Assert.Equal(session.Cycles.Count, stored.Cycles.Count);
             foreach (var (expected, actual) in session.Cycles.Zip(stored.Cycles, (a, b) => (a, b)))
             {
-                Assert.Equal(expected.Compressions.Select(c => (c.Depth, c.Release, c.Data.First().DateTime, c.Data.First().Hands)),
-                    actual.Compressions.Select(c => (c.Depth, c.Release, c.Data.First().DateTime, c.Data.First().Hands)));
-                Assert.Equal(expected.Ventilation.Select(v => (v.Volume, v.Data.First().DateTime)), actual.Ventilation.Select(v => (v.Volume, v.Data.First().DateTime)));
+                Assert.Equal(expected.Compressions.Select(c => (c.Depth, c.Release, c.Data.First().DateTime, c.Data.First().Hands, c.Data.First().CompressionRate)),
+                    actual.Compressions.Select(c => (c.Depth, c.Release, c.Data.First().DateTime, c.Data.First().Hands, c.Data.First().CompressionRate)));
+                Assert.Equal(expected.Ventilation.Select(v => (v.Volume, v.Data.First().DateTime, v.Rate)), actual.Ventilation.Select(v => (v.Volume, v.Data.First().DateTime, v.Rate)));
             }
             Assert.Contains(repository.GetAll(), s => s.SessionId == session.SessionId);
         }

@@ -24,7 +24,7 @@ namespace Bravora.DataAccess.Models
 
         public int Ventilation { get; set; }
 
-        public int VentilationRate { get; set; }
+        public float VentilationRate { get; set; }
 
         public bool Hand { get; set; }
     }
