@@ -141,15 +141,16 @@ namespace Bravora.Domain.Snapshot
 		}
 
 		/// <summary>
-		/// Integer average; the fraction is truncated.
+		/// Integer average over ended compressions; the fraction is truncated.
 		/// </summary>
 		public static int CalculateAverageDepth(ICollection<Compression> compressions)
 		{
-			int compressionCount = compressions.Count;
+			var endedCompressions = compressions.Where(compression => compression.IsEnded).ToList();
+			int compressionCount = endedCompressions.Count;
 			if (compressionCount == 0)
 				return compressionCount;
 
-			int totalDepth = compressions.Sum(compression => compression.Depth);
+			int totalDepth = endedCompressions.Sum(compression => compression.Depth);
 			return totalDepth / compressionCount;
 		}
 
