@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Akka.Actor;
 using Akka.IO;
 using Akka.TestKit.Xunit2;
 using Bravora.Core.Actors.Messages.Session;
@@ -85,6 +86,30 @@ namespace Bravora.Tests
             parser.Tell(ByteString.FromBytes(frame.Skip(20).ToArray()), TestActor);
 
             Assert.Equal(6, ExpectMsg<ManekensDataMessage>().Data.Count(d => d.Id == 1));
+        }
+
+        [Fact]
+        public void ProviderMadeAgainPublishesEveryFrameOfARead()
+        {
+            var first = Sys.ActorOf(ManekenDataProvider.Props());
+            Watch(first);
+            Sys.Stop(first);
+            ExpectTerminated(first);
+            Sys.EventStream.Subscribe(TestActor, typeof(ManekensDataMessage));
+            var provider = Sys.ActorOf(ManekenDataProvider.Props());
+
+            provider.Tell(ByteString.FromBytes(Frame(0xA1, 3, 30, 0, 0, 0, 0).Concat(Frame(0xA1, 3, 45, 0, 0, 0, 0)).ToArray()));
+
+            Assert.Equal(30, ExpectMsg<ManekensDataMessage>().Data.ElementAt(2).Compression);
+            Assert.Equal(45, ExpectMsg<ManekensDataMessage>().Data.ElementAt(2).Compression);
+        }
+
+        [Fact]
+        public void TcpListenerThatCannotConnectTellsItsParent()
+        {
+            ActorOfAsTestActorRef<TcpListener>(TcpListener.Props("127.0.0.1", SystemTests.FreePort()), TestActor);
+
+            ExpectMsg("listener closed");
         }
 
         [Fact]

@@ -64,7 +64,7 @@ namespace Bravora.Tests
             system.Dispose();
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -112,6 +112,21 @@ namespace Bravora.Tests
         public void ReconnectWithNothingListeningFails()
         {
             Assert.Equal(ResponseMessage.ConnectionStatus.Failed, Reconnect().Type);
+        }
+
+        [Fact]
+        public void HubClosingTheLinkIsReportedAsAFailedReconnect()
+        {
+            hub.Start();
+            var responses = new BlockingCollection<ResponseMessage>();
+            system.Controller<ManekenController>().Reconnect(responses.Add);
+            Assert.True(responses.TryTake(out var connected, TimeSpan.FromSeconds(10)));
+            Assert.Equal(ResponseMessage.ConnectionStatus.Reconnected, connected.Type);
+
+            hub.Dispose();
+
+            Assert.True(responses.TryTake(out var lost, TimeSpan.FromSeconds(10)));
+            Assert.Equal(ResponseMessage.ConnectionStatus.Failed, lost.Type);
         }
 
         [Fact]

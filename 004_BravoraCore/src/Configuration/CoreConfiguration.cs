@@ -14,8 +14,8 @@ namespace Bravora.Core.Configuration
 
         /// <summary>
         /// Double-checked lazy load: the first caller reads the file, or creates defaults and
-        /// writes them so the file exists on the next start. Inside the lock instance is not
-        /// checked again, so two early callers can each load it.
+        /// writes them so the file exists on the next start. Inside the lock instance is checked
+        /// again, so two early callers share the one that the first loaded.
         /// </summary>
         public static CoreConfiguration Default
         {
@@ -24,6 +24,7 @@ namespace Bravora.Core.Configuration
                 if (instance != null) return instance;
                 lock (SyncObj)
                 {
+                    if (instance != null) return instance;
                     if (File.Exists(ConfigName))
                     {
                         // A file that fails to parse throws here and instance stays null, so every

@@ -17,15 +17,15 @@ namespace Bravora.Core.Actors.Network
     public class ManekenDataProvider : ReceiveActor
     {
         private readonly IActorRef parser;
-        private IActorRef currentListener;
-        private ManekensDataMessage currentState;
+        private volatile IActorRef currentListener;
+        private volatile ManekensDataMessage currentState;
         private Action<ResponseMessage> lastcallback;
 
         public ManekenDataProvider()
         {
-            // Created at system level under the fixed name "parser", so only one provider can
-            // exist per actor system.
-            parser = Context.System.ActorOf(ManekenDataParser.Props(),"parser");
+            // Created as this provider's child, so it stops with the provider and a restarted
+            // provider can create it again under the same name.
+            parser = Context.ActorOf(ManekenDataParser.Props(),"parser");
             WaitCommand();
         }
 
@@ -54,10 +54,11 @@ namespace Bravora.Core.Actors.Network
             {
                 // Raw bytes are published before parsing, whether or not they decode.
                 Context.System.EventStream.Publish(new HardwareState(s));
-                var task = parser.Ask<ManekensDataMessage>(s);
-                // Blocks this actor until the parser's first reply arrives. Only that first reply
-                // is used.
-                var manekensDataMessage = task.Result;
+                // The parser replies once per complete frame, and each reply arrives here.
+                parser.Tell(s);
+            });
+            Receive<ManekensDataMessage>(manekensDataMessage =>
+            {
                 // Empty replies mean no complete valid frame, and they leave the last state
                 // unchanged.
                 if (manekensDataMessage.Data.Count != 0)
@@ -71,7 +72,8 @@ namespace Bravora.Core.Actors.Network
 
         /// <summary>
         /// Resetting currentState to null makes the background task wait for the first data decoded
-        /// from the new link before reporting Reconnected.
+        /// from the new link before reporting Reconnected. The task ends without a report once a
+        /// later attempt has replaced its listener.
         /// </summary>
         private void TryProvide()
         {
@@ -79,13 +81,16 @@ namespace Bravora.Core.Actors.Network
             if (currentListener != null)
             {
                 currentState = null;
+                var listener = currentListener;
+                var callback = lastcallback;
                 Task.Run(() =>
                 {
-                    while (currentState == null)
+                    ManekensDataMessage state;
+                    while ((state = currentState) == null && listener.Equals(currentListener))
                     {
                         Task.Delay(100).Wait();
                     }
-                    lastcallback(ResponseMessage.Reconnected(currentState));
+                    if (state != null) callback(ResponseMessage.Reconnected(state));
                 });
             }
             else

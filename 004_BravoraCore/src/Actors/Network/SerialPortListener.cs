@@ -17,6 +17,7 @@ namespace Bravora.Core.Actors.Network
     {
         private readonly ILoggingAdapter logger = Logging.GetLogger(Context);
         private readonly IActorRef parent;
+        private readonly IActorRef self;
         private CancellationTokenSource source;
         private SerialPort serialPort;
         private Task listenTask;
@@ -24,6 +25,7 @@ namespace Bravora.Core.Actors.Network
         public SerialPortListener(string name)
         {
             parent = Context.Parent;
+            self = Self;
 
             InitSerialPort(name);
 
@@ -48,15 +50,16 @@ namespace Bravora.Core.Actors.Network
 
         private void CloseListener()
         {
-            source.Cancel();
-            listenTask.Wait();
+            source?.Cancel();
+            listenTask?.Wait();
             serialPort.Close();
             Context.Stop(Self);
         }
 
         /// <summary>
-        /// Polls every 10 ms. A failure reading BytesToRead is treated as a lost port, and the
-        /// parent is told to reconnect.
+        /// Polls every 10 ms. A failure reading BytesToRead is treated as a lost port: the listener
+        /// is stopped through a message, as this may run off the actor's thread, and its PostStop
+        /// tells the parent to reconnect.
         /// </summary>
         private async Task Listen(CancellationToken token)
         {
@@ -69,8 +72,7 @@ namespace Bravora.Core.Actors.Network
                 }
                 catch (Exception)
                 {
-                    parent.Tell("listener closed");
-                    CloseListener();
+                    self.Tell(PoisonPill.Instance);
                     break;
                 }
 
@@ -140,9 +142,9 @@ namespace Bravora.Core.Actors.Network
             }
             catch (Exception broken)
             {
+                // Stops the listener; its PostStop tells the parent "listener closed" once.
                 CloseListener();
                 logger.Debug("Tcp closed by exception", broken);
-                parent.Tell("listener closed");
             }
         }
     }

@@ -19,6 +19,7 @@ namespace Bravora.Core.Actors.Network
         private readonly IPEndPoint endPoint;
         private readonly ILoggingAdapter logger = Logging.GetLogger(Context);
         private readonly IActorRef parent;
+        private readonly IActorRef self;
         private Socket client;
         private CancellationTokenSource source;
         private Task listenTask;
@@ -26,6 +27,7 @@ namespace Bravora.Core.Actors.Network
         public TcpListener(string ip, int port)
         {
             parent = Context.Parent;
+            self = Self;
             endPoint = new IPEndPoint(IPAddress.Parse(ip), port);
             Connected();
             Receive<Commands>(message => Send((byte)message));
@@ -46,8 +48,8 @@ namespace Bravora.Core.Actors.Network
 
         private void CloseListener()
         {
-            source.Cancel(false);
-            listenTask.Wait();
+            source?.Cancel(false);
+            listenTask?.Wait();
             client.Close();
             Context.Stop(Self);
         }
@@ -56,18 +58,23 @@ namespace Bravora.Core.Actors.Network
         {
             client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             // Connection is attempted with a 500 ms timeout. If it fails, no listen task or token
-            // source is created.
+            // source is created, and the listener stops, so the parent hears "listener closed".
             if (NetworkHelpers.Connect(client, endPoint, TimeSpan.FromMilliseconds(500)))
             {
                 source = new CancellationTokenSource();
                 listenTask = Task.Run(() => ReceiveTcp(source.Token));
                 Send((byte) Commands.Connection);
             }
+            else
+            {
+                Context.Stop(Self);
+            }
         }
 
         /// <summary>
         /// Runs on a pool thread. It reads whatever is available and sleeps 10 ms when the socket
-        /// is idle.
+        /// is idle. A failed read or a closed connection stops the listener through a message,
+        /// since the actor's context is not available on this thread.
         /// </summary>
         private void ReceiveTcp(CancellationToken sourceToken)
         {
@@ -82,13 +89,18 @@ namespace Bravora.Core.Actors.Network
                     }
                     catch (Exception broken)
                     {
-                        CloseListener();
                         logger.Debug("Tcp closed by exception", broken);
-                        parent.Tell("listener closed");
+                        self.Tell(PoisonPill.Instance);
                         return;
                     }
 
                     parent.Tell(ByteString.FromBytes(received));
+                }
+                else if (client.Poll(0, SelectMode.SelectRead) && client.Available == 0)
+                {
+                    // Readable with nothing to read: the remote end closed the connection.
+                    self.Tell(PoisonPill.Instance);
+                    return;
                 }
                 else
                 {
@@ -112,9 +124,9 @@ namespace Bravora.Core.Actors.Network
             }
             catch (Exception broken)
             {
+                // Stops the listener; its PostStop tells the parent "listener closed" once.
                 CloseListener();
                 logger.Debug("Tcp closed by exception", broken);
-                parent.Tell("listener closed");
             }
         }
     }

@@ -81,10 +81,10 @@ namespace Bravora.Core.Actors.Session
         {
             Receive<string>( s =>
             {
-                if (s.Equals("saved"))
+                if (s.Equals("saved") || s.Equals("not saved"))
                 {
-                    // Stops only after each mannequin has replied once. With zero mannequins no
-                    // reply ever comes, and this state never ends.
+                    // Stops only after each mannequin has replied once, saved or not. With zero
+                    // mannequins no reply ever comes, and this state never ends.
                     manekensCount--;
                     if (manekensCount == 0)
                     {

@@ -7,7 +7,8 @@ using Bravora.DataAccess;
 namespace Bravora.Core.Actors.Session
 {
     /// <summary>
-    /// Single-use: saves one session, replies "saved" to the sender, then stops itself.
+    /// Single-use: saves one session, replies "saved" (or "not saved" on failure) to the sender,
+    /// then stops itself.
     /// </summary>
     internal class SessionStorageActor : ReceiveActor
     {
@@ -18,9 +19,15 @@ namespace Bravora.Core.Actors.Session
             Receive<SaveSessionMessage>(message =>
             {
                 var repository = new CprSessionRepository();
-                // The continuation runs even if saving faulted, so "saved" is sent either way.
+                // The continuation runs even if saving faulted; then the fault is logged and
+                // "not saved" is sent instead of "saved".
                 repository.SaveAsync(message.Session).ContinueWith(task =>
                 {
+                    if (task.IsFaulted)
+                    {
+                        logger.Error(task.Exception, "not saved to db");
+                        return "not saved";
+                    }
                     logger.Info("saved to db");
                     return "saved";
                 }).PipeTo(Sender);
