@@ -18,7 +18,7 @@ namespace Bravora.UI.Common
         /// On the first call this writes LanguageDictionary.json next to the executable from the
         /// built-in text if the file is missing, then reads the file back. Edits in that file
         /// therefore replace the built-in strings. The file is read only once, so later edits need
-        /// a restart.
+        /// a restart. Where the folder may not be written, the built-in text is used.
         /// </summary>
         public static Language getInstance()
         {
@@ -30,12 +30,20 @@ namespace Bravora.UI.Common
 
                 if (!File.Exists(path))
                 {
-                    File.WriteAllText(path, JsonConvert.SerializeObject(uniqueInstance, Formatting.Indented));
+                    try
+                    {
+                        File.WriteAllText(path, JsonConvert.SerializeObject(uniqueInstance, Formatting.Indented));
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                        // A folder the user may not write to: the built-in text stays.
+                    }
                 }
 
-                // The result always comes from the file, even right after the defaults were
-                // written.
-                uniqueInstance = JsonConvert.DeserializeObject<LanguagesDictionary>(File.ReadAllText(path));  
+                // The result comes from the file whenever it exists, even right after the defaults
+                // were written.
+                if (File.Exists(path))
+                    uniqueInstance = JsonConvert.DeserializeObject<LanguagesDictionary>(File.ReadAllText(path));  
             }
 
             // The language is checked on every call, so a change in CoreConfiguration shows on the

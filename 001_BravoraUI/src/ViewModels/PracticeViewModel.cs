@@ -41,10 +41,12 @@ namespace Bravora.UI.ViewModels
             UpdateMenuState(true);
         }
         /// <summary>
-        /// Only a training view needs explicit teardown; other content is simply dropped.
+        /// Only a training view needs explicit teardown; other content is simply dropped. This
+        /// model stops reacting to messages.
         /// </summary>
         public void Dispose()
         {
+            Messenger.Unregister(this);
             if (CurrentContent is SingleTrainingViewModel train)
             { 
                 train.Destroy();
@@ -64,7 +66,8 @@ namespace Bravora.UI.ViewModels
             get => currentContent;
             set
             {
-                (currentContent as SingleTrainingViewModel)?.Messenger.Unregister(currentContent);
+                // The replaced content stops handling messages.
+                currentContent?.Messenger.Unregister(currentContent);
                 currentContent = value;
                 OnPropertyChanged(nameof(CurrentContent));
             }
@@ -191,9 +194,9 @@ namespace Bravora.UI.ViewModels
         private void UpdateMenuState(bool isEnable)
         {
             AreMenuItemsEnabled = isEnable;
-            // Training availability follows the menu lock, overriding the value set by Init while
-            // an exam runs.
-            IsTrainingEnable = isEnable;
+            // Training availability follows the menu lock while an exam runs; in multi mode, as
+            // Init set it, training stays disabled.
+            IsTrainingEnable = isEnable && !isMultipleMode;
         }
     }
 }

@@ -65,13 +65,15 @@ namespace Bravora.UI.Common.Scripts
             {
                 Directory.CreateDirectory(Video);
             }
-            // The test file is copied only when the results folder had to be created, so an
-            // existing results folder skips the copy even if TestCards is absent.
             if (!Directory.Exists(TestsResultsPath))
             {
                 Directory.CreateDirectory(TestsResultsPath);
-                if (!File.Exists(TestCards))
-                    File.Copy(TestCardsBase, TestCards);
+            }
+            // The shipped test file is copied whenever the content folder lacks it.
+            if (!File.Exists(TestCards))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(TestCards));
+                File.Copy(TestCardsBase, TestCards);
             }
         }
 

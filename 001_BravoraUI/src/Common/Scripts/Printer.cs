@@ -59,8 +59,10 @@ namespace Bravora.UI.Common.Scripts
                     System.Windows.Forms.PrintDialog dialog = new System.Windows.Forms.PrintDialog();
                     pd.DocumentName = GetNameFromPath(path);
                     dialog.Document = pd;
-                    dialog.AllowSelection = true;
-                    dialog.AllowSomePages = true;
+                    // pd_PrintPage always prints the whole file, so no page range or selection is
+                    // offered.
+                    dialog.AllowSelection = false;
+                    dialog.AllowSomePages = false;
 
                     if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {

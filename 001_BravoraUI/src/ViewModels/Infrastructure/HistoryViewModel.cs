@@ -169,7 +169,13 @@ namespace Bravora.UI.ViewModels.Infrastructure
                     IsLoading = false;
                     OnPropertyChanged("IsLoading");
                 });
-            });
+            }).ContinueWith(task => Application.Current.Dispatcher?.Invoke(() =>
+            {
+                // A failed load ends the loading indicator and shows its error.
+                IsLoading = false;
+                OnPropertyChanged("IsLoading");
+                Messenger.Send(new InfoDialogMessage(task.Exception.InnerException.Message));
+            }), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private int CalculateTotalEff(CprSession session)

@@ -29,15 +29,15 @@ namespace Bravora.UI.ViewModels.Multi
         private string volumeSliderTo;
 
         /// <summary>
-        /// The setter ignores its value; assigning a Language only raises the change notification
-        /// and refreshes the dummy.
+        /// The setter ignores its value; assigning a Language only raises the change notification,
+        /// for every property so the localised labels follow, and refreshes the dummy.
         /// </summary>
         public Language Localisation
         {
             get => LanguageLocalisation.getInstance();
             set
             {
-                OnPropertyChanged("Localisation");
+                OnPropertyChanged(string.Empty);
                 Dummy.Localisation = new Language();
             }
         }

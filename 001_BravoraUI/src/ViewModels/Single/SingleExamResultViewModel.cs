@@ -171,6 +171,12 @@ namespace Bravora.UI.ViewModels.Single
             {
                 dummy = value;
                 OnPropertyChanged("Dummy");
+                OnPropertyChanged("AverageVolume");
+                OnPropertyChanged("Student");
+                OnPropertyChanged("Group");
+                OnPropertyChanged("Sec");
+                OnPropertyChanged("Min");
+                OnPropertyChanged("Mm");
             }
         }
 

@@ -69,9 +69,8 @@ namespace Bravora.UI.ViewModels.Theory
                 questions.AddRange(from card in testCardList.Elements("card")
                     select new Paragraph()
                     {
-                        // First throws for a card without a name attribute, which the catch below
-                        // reports as missing files.
-                        Header = card.Attributes("name").First() == null
+                        // A card without a name attribute gets no header.
+                        Header = card.Attributes("name").FirstOrDefault() == null
                             ? null
                             : card.Attributes("name").FirstOrDefault()?.Value,
                     });

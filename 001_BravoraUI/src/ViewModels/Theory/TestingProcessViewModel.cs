@@ -22,7 +22,7 @@ namespace Bravora.UI.ViewModels.Theory
     {
         /// <summary>
         /// Receives right answers, questions asked, theme name and elapsed time; it is raised at
-        /// most once per instance because Finish checks hasFinished.
+        /// most once per test because Finish checks hasFinished.
         /// </summary>
         public Action<int, int, string, TimeSpan> FinishAction;
 
@@ -94,8 +94,7 @@ namespace Bravora.UI.ViewModels.Theory
         }
 
         /// <summary>
-        /// If the card file fails to load, the dialog is sent but SetNewTest still runs with
-        /// testCardList unset.
+        /// If the card file fails to load, the dialog is sent and no test starts.
         /// </summary>
         public void Init(Paragraph theme)
         {
@@ -106,6 +105,7 @@ namespace Bravora.UI.ViewModels.Theory
             catch (Exception)
             {
                 Messenger.Send(new InfoDialogMessage(Language.NoFilesFound));
+                return;
             }
 
             // The theme header must match a card's name attribute exactly, or no question is shown
@@ -134,6 +134,8 @@ namespace Bravora.UI.ViewModels.Theory
                 previousQuestionIndexes.Clear();
                 currentQuestionIndex = 1;
                 rightAnswersCount = 0;
+                hasFinished = false;
+                CanSetResult = true;
                 ThemeName = testThemeHeader;
 
                 questionCountMax = testCard.Elements("question").Count();
@@ -189,9 +191,8 @@ namespace Bravora.UI.ViewModels.Theory
                 questionIndexes.Remove(index);
             }
 
-            // The upper bound of Random.Next is exclusive, so the last remaining id is never
-            // picked while two or more remain.
-            questionIndex = questionIndexes[random.Next(0, questionIndexes.Count - 1)];
+            // The upper bound of Random.Next is exclusive, so any remaining id may be picked.
+            questionIndex = questionIndexes[random.Next(0, questionIndexes.Count)];
             if (!previousQuestionIndexes.Contains(questionIndex)) return questionIndex;
 
             // The fallbacks treat ids as 1..N-1 and only run if the first pick was already asked.
@@ -323,8 +324,8 @@ namespace Bravora.UI.ViewModels.Theory
             }
             else
             {
-                // CanSetResult is only set after an earlier question advanced, so a one-question
-                // test does not finish here.
+                // CanSetResult is set when the test starts and cleared here, so the last answer,
+                // also of a one-question test, finishes it once.
                 if (CanSetResult)
                 {
                     Finish();

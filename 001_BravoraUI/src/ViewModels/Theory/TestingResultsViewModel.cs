@@ -168,7 +168,9 @@ namespace Bravora.UI.ViewModels.Theory
             catch
             {
                 // Any failure, including characters invalid in a file name, is shown as one
-                // generic error.
+                // generic error, and there is no saved file to print.
+                savedFilePath = null;
+                OnPropertyChanged("CanPrint");
                 Messenger.Send(new InfoDialogMessage(Language.ErrorSaving));
             }
         }

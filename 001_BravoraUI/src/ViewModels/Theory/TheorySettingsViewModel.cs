@@ -41,7 +41,7 @@ namespace Bravora.UI.ViewModels.Theory
 
         private void ViewFolders(object obj)
         {
-            var openDirectoryDialog = new System.Windows.Forms.FolderBrowserDialog();
+            using var openDirectoryDialog = new System.Windows.Forms.FolderBrowserDialog();
 
             var result = openDirectoryDialog.ShowDialog();
             if (result == System.Windows.Forms.DialogResult.OK)

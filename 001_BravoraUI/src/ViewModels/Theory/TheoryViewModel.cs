@@ -68,8 +68,9 @@ namespace Bravora.UI.ViewModels.Theory
 
         private void ZoomAction(System.Windows.Media.ImageSource image)
         {
-            // Each zoom adds a KeyUp handler that only Escape removes, so zooming twice before
-            // Escape subscribes it twice.
+            // Each zoom adds the KeyUp handler that Escape removes, once: a second zoom before
+            // Escape takes the first one off.
+            if (Application.Current.MainWindow != null) Application.Current.MainWindow.KeyUp -= MainWindowOnKeyUp;
             if (Application.Current.MainWindow != null) Application.Current.MainWindow.KeyUp += MainWindowOnKeyUp;
             ZoomViewModel = new ImageViewModel(NavigationService, Messenger)
             {
@@ -80,6 +81,7 @@ namespace Bravora.UI.ViewModels.Theory
 
         private void ZoomVideoAction(System.Uri uri, System.TimeSpan position)
         {
+            if (Application.Current.MainWindow != null) Application.Current.MainWindow.KeyUp -= MainWindowOnKeyUp;
             if (Application.Current.MainWindow != null) Application.Current.MainWindow.KeyUp += MainWindowOnKeyUp;
             var videoControlViewModel = new VideoControlViewModel(NavigationService, Messenger)
             {

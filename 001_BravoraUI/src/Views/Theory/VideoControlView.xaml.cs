@@ -21,6 +21,17 @@ namespace Bravora.UI.Views.Theory
         /// the user.
         /// </summary>
         private bool userIsDraggingSlider;
+        /// <summary>
+        /// While true, timer_Tick is moving the slider to the player's position, and
+        /// Slider_ValueChanged does not seek the player to where it already is.
+        /// </summary>
+        private bool timerIsMovingSlider;
+        /// <summary>
+        /// Set on Loaded and released on Unloaded, so a view loaded again does not leave a timer
+        /// or its actions behind.
+        /// </summary>
+        private DispatcherTimer timer;
+        private ViewModels.Theory.VideoControlViewModel loadedViewModel;
 
         //--- Local Grid logic stuff ---//
         private bool controlGridIsVisible = false;
@@ -34,6 +45,7 @@ namespace Bravora.UI.Views.Theory
             VideoPlayer.Volume = 1;
             VideoPlayer.MediaFailed += Player_MediaFailed;
             Loaded += OnLoaded;
+            Unloaded += OnUnloaded;
         }
 
         /// <summary>
@@ -42,9 +54,10 @@ namespace Bravora.UI.Views.Theory
         /// resumes playing.
         /// </summary>
         private void OnLoaded(object sender, RoutedEventArgs e) {
-            (DataContext as ViewModels.Theory.VideoControlViewModel).AutoPlayAction += () => Play_Executed(this, null);
-            (DataContext as ViewModels.Theory.VideoControlViewModel).PauseAction +=() => Pause_Executed(this, null);
-            (DataContext as ViewModels.Theory.VideoControlViewModel).UpdatePositionAction += UpdateVideoPosition;
+            loadedViewModel = DataContext as ViewModels.Theory.VideoControlViewModel;
+            loadedViewModel.AutoPlayAction += AutoPlay;
+            loadedViewModel.PauseAction += Pause;
+            loadedViewModel.UpdatePositionAction += UpdateVideoPosition;
             // Показать видео с позиции
             if ((DataContext as ViewModels.Theory.VideoControlViewModel).Source != null) {
                 // The position must be set before Play_Executed so playback resumes where the view
@@ -54,7 +67,7 @@ namespace Bravora.UI.Views.Theory
             }
 
             // Таймер для обновления информации о воспроизведении
-            var timer = new DispatcherTimer {Interval = TimeSpan.FromSeconds(1)};
+            timer = new DispatcherTimer {Interval = TimeSpan.FromSeconds(1)};
             timer.Tick += timer_Tick;
             timer.Start();
             // Если мы не наводимся на плеер, хайдим контроллы
@@ -66,6 +79,20 @@ namespace Bravora.UI.Views.Theory
             }
 
         }
+
+        /// <summary>
+        /// Undoes OnLoaded: the timer stops and the view model's actions leave this view.
+        /// </summary>
+        private void OnUnloaded(object sender, RoutedEventArgs e) {
+            timer.Stop();
+            loadedViewModel.AutoPlayAction -= AutoPlay;
+            loadedViewModel.PauseAction -= Pause;
+            loadedViewModel.UpdatePositionAction -= UpdateVideoPosition;
+        }
+
+        private void AutoPlay() => Play_Executed(this, null);
+
+        private void Pause() => Pause_Executed(this, null);
 
         /// <summary>
         ///     UpdateVideoPosition - обновление позиции видео
@@ -94,9 +121,11 @@ namespace Bravora.UI.Views.Theory
             // NaturalDuration has a TimeSpan only once the media has opened, so the slider range
             // is set on a later tick.
             if (VideoPlayer.Source != null && VideoPlayer.NaturalDuration.HasTimeSpan && !userIsDraggingSlider) {
+                timerIsMovingSlider = true;
                 Slider.Minimum = 0;
                 Slider.Maximum = VideoPlayer.NaturalDuration.TimeSpan.TotalSeconds;
                 Slider.Value = VideoPlayer.Position.TotalSeconds;
+                timerIsMovingSlider = false;
                 (DataContext as ViewModels.Theory.VideoControlViewModel).Position = VideoPlayer.Position;
                 // Whole seconds are compared, so the end is reached within the last second. For
                 // example, position 59.4 and maximum 59.9 both give 59, which stops playback and
@@ -179,6 +208,7 @@ namespace Bravora.UI.Views.Theory
         /// </summary>
         private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e) {
             // Обновление позиции видеопроигрывания в зависимости от слайдера
+            if (timerIsMovingSlider) return;
             VideoPlayer.Position = TimeSpan.FromSeconds(Slider.Value);
         }
 

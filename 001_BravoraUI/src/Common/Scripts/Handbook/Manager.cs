@@ -39,8 +39,9 @@ namespace Bravora.UI.Common.Scripts.Handbook
                 if ((d.Attributes == (FileAttributes.Hidden | FileAttributes.System | FileAttributes.Archive))
                 || (d.Attributes == FileAttributes.System))
                     continue;
-                // Folders whose names contain ".files" or ".videos" are not descended into.
-                if ((d.Attributes == FileAttributes.Directory || d.Attributes == (FileAttributes.Directory | FileAttributes.NotContentIndexed))
+                // Folders whose names contain ".files" or ".videos" are not descended into; other
+                // attributes beside Directory, such as ReadOnly or Archive, do not matter.
+                if (d.Attributes.HasFlag(FileAttributes.Directory)
                     && ((d.Name.IndexOf(".files", StringComparison.Ordinal) == -1) && (d.Name.IndexOf(".videos", StringComparison.Ordinal) == -1)))
                 {
                     var resFolder = ScanDirectories((DirectoryInfo)d, extension);
@@ -51,7 +52,7 @@ namespace Bravora.UI.Common.Scripts.Handbook
                 {
                     // Extensions include the leading dot and are compared case-sensitively, so
                     // ".PDF" does not match ".pdf".
-                    if ((d.Attributes != FileAttributes.Directory) && CheckExtensions(extension, d.Extension))
+                    if (!d.Attributes.HasFlag(FileAttributes.Directory) && CheckExtensions(extension, d.Extension))
                         res.Add(new BrowserPage(Path.GetFileNameWithoutExtension(d.Name), d.FullName));
                 }
             }
