@@ -114,6 +114,10 @@ namespace Bravora.UI.ViewModels.Single
             Dummy.IsDummyAlived = Dummy.TotalEfficiency >= 85 ? Localisation.DummyAlived : Localisation.DummyNotAlived;
             Dummy.IsDummyAliveShown = true;
             Dummy.CurrentVolume = Dummy.AvgVolume;
+            // A timed exam that ran out ends here as if stopped: start is enabled, stop is not.
+            CanNavigate = true;
+            IsExamStarted = false;
+            OnPropertyChanged("IsExamStarted");
             Messenger.Send("StopExam");
             // The session id is sent before the dummy so that a result screen listening for both
             // already knows which session to load when the dummy arrives.
