@@ -104,7 +104,7 @@ namespace Bravora.Reporter
             var counter = 0;
             // For example, a 65 000 ms session gives ceil(2.17) = 3 windows, so i takes the values
             // 0, 2 and 4.
-            double CountOfCharts = Math.Ceiling((double)(session.StopTime - session.StartTime).Value.TotalMilliseconds / (double)30000);
+            double CountOfCharts = Math.Ceiling((session.StopTime - session.StartTime).Value.TotalMilliseconds / 30000);
             // i steps by two so compression takes even ids and ventilation the next odd id: ids
             // 0t/0c, 1t/1c, then 2t/2c, 3t/3c.
             for (int i = 0; i < CountOfCharts * 2; i += 2)
@@ -154,12 +154,10 @@ namespace Bravora.Reporter
                 var newNode_VHeader = DataBuilder.htmlDocument.CreateElement("h1");
                 newNode_VHeader.InnerHtml = MainWindow.ChangeLocalisation().VentilationData;
 
-                var VCanvases = DataBuilder.htmlDocument.GetElementbyId("canvas");
-
                 var newNode_VCanvas = DataBuilder.htmlDocument.CreateElement("canvas");
                 newNode_VCanvas.Attributes.Add("id", $"{i + 1}c");
                 canvases.ChildNodes.Add(newNode_VHeader);
-                VCanvases.ChildNodes.Add(newNode_VCanvas);
+                canvases.ChildNodes.Add(newNode_VCanvas);
                 #endregion
             }
         }

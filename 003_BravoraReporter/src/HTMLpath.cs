@@ -12,9 +12,7 @@ namespace Bravora.Reporter
         {
             DataBuilder db = new DataBuilder();
             db.DataBuild(sessionID, manekenID);
-            string path = new Uri(new FileInfo("Pages/1.html").FullName).OriginalString;
-
-            return path;
+            return new Uri(new FileInfo("Pages/1.html").FullName).OriginalString;
         }
     }
 }

@@ -52,7 +52,6 @@ namespace Bravora.Reporter
             
             if (uniqueInstance == null)
             {
-                uniqueInstance = new LanguagesDictionary();
                 var prog = AppDomain.CurrentDomain.BaseDirectory + "\\LanguageDictionary.json";
                 // Reads LanguageDictionary.json next to the executable; if the file is missing or
                 // malformed, this throws.

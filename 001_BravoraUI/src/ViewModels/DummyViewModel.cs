@@ -25,7 +25,7 @@ namespace Bravora.UI.ViewModels
         /// Always reads the shared localisation instance; assigning any value only raises change
         /// notification so bindings re-read the current language.
         /// </summary>
-        public Language Localisation { get => (Language)LanguageLocalisation.getInstance(); set => OnPropertyChanged(); }
+        public Language Localisation { get => LanguageLocalisation.getInstance(); set => OnPropertyChanged(); }
         public SnapshotCashe Cashe;
 
         public bool IsMultiDummy = false;
@@ -627,10 +627,10 @@ namespace Bravora.UI.ViewModels
                 HandPositionQuality = (int) cprSessionSnapshot.CompressionSnapshot.RightHandPositionPercent;
                 ReleaseQuality = (int) cprSessionSnapshot.CompressionSnapshot.RealeaseEfficiency;
                 DepthQuality = (int) cprSessionSnapshot.CompressionSnapshot.DepthEfficiency;
-                AvgVolume = (int) cprSessionSnapshot.VentilationSnapshot.AverageVolume;
+                AvgVolume = cprSessionSnapshot.VentilationSnapshot.AverageVolume;
                 // Sets the field directly, so no change notification fires for AvgVentilationRate;
                 // its display refreshes through VentilationRate below.
-                avgVentilationRate = (float)cprSessionSnapshot.VentilationSnapshot.AverageRate;
+                avgVentilationRate = cprSessionSnapshot.VentilationSnapshot.AverageRate;
 
                 if (cprSessionSnapshot.CompressionSnapshot.CurrentRate > 70)
                 {

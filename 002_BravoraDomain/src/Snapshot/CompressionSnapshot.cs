@@ -60,7 +60,7 @@ namespace Bravora.Domain.Snapshot
 				return  0;
 
 			var rightHandPositionCount = compressionsList.Count(tick => tick.Data.Any(data => data.Hands));
-			return (float)rightHandPositionCount / (float)compressionsList.Count * 100;
+			return (float)rightHandPositionCount / compressionsList.Count * 100;
 		}
 
 		public static double CalculateHandPositionEfficiency(double rightPositionPercent)
@@ -125,14 +125,13 @@ namespace Bravora.Domain.Snapshot
 
 		public static double CalculateRealeaseEfficiency(ICollection<Compression> compressions, double realeaseEfficiencyParameter)
 		{
-			double realeaseEfficiencyParam = realeaseEfficiencyParameter;
 			if (compressions.Count > 0)
 			{
 				// Releases outside 0..parameter add nothing but still count in the divisor,
 				// lowering the average.
 				var totalRealeaseEfficiency = compressions
-					.Where(compression => 0 <= compression.Release && compression.Release <= realeaseEfficiencyParam)
-					.Sum(compression => 100 - (100 * compression.Release / realeaseEfficiencyParam));
+					.Where(compression => 0 <= compression.Release && compression.Release <= realeaseEfficiencyParameter)
+					.Sum(compression => 100 - (100 * compression.Release / realeaseEfficiencyParameter));
 
 				return totalRealeaseEfficiency / compressions.Count;
 			}
@@ -159,8 +158,6 @@ namespace Bravora.Domain.Snapshot
 			ICollection<Compression> compressions,
 			int depthEfficiencyParameter)
 		{
-			int depthEfficiencyParam = depthEfficiencyParameter;
-
 			int maxCompressionDepthRaw = 60;
 
 			if (compressions.Count > 0)
@@ -172,11 +169,11 @@ namespace Bravora.Domain.Snapshot
 					// Below the band scores 0; across the 20-unit band the score rises 5 per unit
 					// to 95; from the upper edge to the maximum scores 100; deeper than the
 					// maximum scores 0.
-					if (30 - depthEfficiencyParam <= compression.Depth && compression.Depth < 50 - depthEfficiencyParam)
+					if (30 - depthEfficiencyParameter <= compression.Depth && compression.Depth < 50 - depthEfficiencyParameter)
 					{
-						totalDepthEfficiency += (5 * (-30 + compression.Depth + depthEfficiencyParam));
+						totalDepthEfficiency += (5 * (-30 + compression.Depth + depthEfficiencyParameter));
 					}
-					if (50 - depthEfficiencyParam <= compression.Depth && compression.Depth <= maxCompressionDepthRaw)
+					if (50 - depthEfficiencyParameter <= compression.Depth && compression.Depth <= maxCompressionDepthRaw)
 					{
 						totalDepthEfficiency += 100;
 					}
@@ -194,20 +191,17 @@ namespace Bravora.Domain.Snapshot
 			int depthEfficiencyParameter,
 		    int maxValue)
 		{
-			int depthEfficiencyParam = depthEfficiencyParameter;
-
-
 			if (compressions.Count > 0)
 			{
 				int totalDepthEfficiency = 0;
 				foreach (var compressionDepth in compressions.Select(comp => comp.Depth))
 				{
-					if (compressionDepth >= 30 - depthEfficiencyParam && compressionDepth < 50 - depthEfficiencyParam)
+					if (compressionDepth >= 30 - depthEfficiencyParameter && compressionDepth < 50 - depthEfficiencyParameter)
 					{
-						totalDepthEfficiency += (5 * (compressionDepth - 30 + depthEfficiencyParam));
+						totalDepthEfficiency += (5 * (compressionDepth - 30 + depthEfficiencyParameter));
 					}
 					// maxValue replaces the fixed 60 cap used by the obsolete overload.
-					if ((compressionDepth >= 50 - depthEfficiencyParam) && compressionDepth <= maxValue)
+					if ((compressionDepth >= 50 - depthEfficiencyParameter) && compressionDepth <= maxValue)
 					{
 						totalDepthEfficiency += 100;
 					}
@@ -223,8 +217,6 @@ namespace Bravora.Domain.Snapshot
 			ICollection<Compression> compressions,
 			int depthEfficiencyParameter)
 		{
-			int depthEfficiencyParam = depthEfficiencyParameter;
-
 			if (compressions.Count > 0)
 			{
 				int totalDepthEfficiency = 0;
@@ -233,7 +225,7 @@ namespace Bravora.Domain.Snapshot
 				{
 					// Counts any depth at or above the lower band edge as right, with no upper
 					// limit.
-					if (30 - depthEfficiencyParam <= compression.Depth)
+					if (30 - depthEfficiencyParameter <= compression.Depth)
 					{
 						totalDepthEfficiency += 100;
 					}

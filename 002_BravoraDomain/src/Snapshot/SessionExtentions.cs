@@ -14,12 +14,10 @@ namespace Bravora.Domain.Snapshot
 			this CprSession session,
 			Configuration configuration)
 		{
-			CprSessionSnapshot snapshot = new CprSessionSnapshot(
+			return new CprSessionSnapshot(
 				session,
 				configuration
 			);
-
-			return snapshot;
 		}
 
 		/// <summary>
@@ -30,13 +28,11 @@ namespace Bravora.Domain.Snapshot
 			Configuration configuration,
 			int compressionSliderRange)
 		{
-			CprSessionSnapshot snapshot = new CprSessionSnapshot(
+			return new CprSessionSnapshot(
 				session,
 				configuration,
 				compressionSliderRange
 			);
-
-			return snapshot;
 		}
 	}
 }

@@ -217,7 +217,7 @@ namespace Bravora.UI.Views.Theory
         /// </summary>
         private void SliderVolume_ValueChanged(object sender,
             RoutedPropertyChangedEventArgs<double> e) {
-            this.VideoPlayer.Volume = (double) SliderVolume.Value;
+            this.VideoPlayer.Volume = SliderVolume.Value;
             // Icon bands are 0.8 and above, 0.4 up to 0.8, above 0 up to 0.4, and exactly 0 for
             // muted.
             if (SliderVolume.Value >= 0.8)

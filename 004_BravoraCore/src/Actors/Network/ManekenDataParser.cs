@@ -136,7 +136,7 @@ namespace Bravora.Core.Actors.Network
                 var manekenDatas = new List<ManekenData>(ManekenCount);
                 // Offsets 1, 7, 13, 19, 25 and 31 give six 6-byte slices, skipping the start byte
                 // at index 0 and the checksum at 37.
-                for (var i = 1; i < 36; i += BytesPerManeken)
+                for (var i = 1; i < BytesPerManeken * ManekenCount; i += BytesPerManeken)
                     manekenDatas.Add(_dataCreatingFunc(new[]
                     {
                         bytes[i],

@@ -116,9 +116,7 @@ namespace Bravora.Core.Actors.Network
             //третий контрольная сумма
             try
             {
-                var stratBytes = new byte[] { 0xB1, command };
-                var bytes = new byte[3];
-                Array.Copy(stratBytes, bytes, 2);
+                var bytes = new byte[] { 0xB1, command, 0 };
                 bytes[2] = CrcHelper.ComputeChecksum8(bytes);
                 client.Send(bytes);
             }

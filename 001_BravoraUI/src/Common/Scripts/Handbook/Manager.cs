@@ -12,11 +12,7 @@ namespace Bravora.UI.Common.Scripts.Handbook
         /// </summary>
         public static BrowserPage HandBookDirectoryResourseScaning(String[] extension, String path)
         {
-            var direcroty = new DirectoryInfo(path);
-
-            BrowserPage res = ScanDirectories(direcroty, extension);
-
-            return res;
+            return ScanDirectories(new DirectoryInfo(path), extension);
         }
 
         /// <summary>
