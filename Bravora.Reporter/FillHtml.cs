@@ -33,9 +33,9 @@ namespace Bravora.Reporter
 
         public static void FillFirstTable(List<object> data)
         {
-            var headTable = DataBuilder.htmlDocument.GetElementbyId("Table_1");
+            var table = DataBuilder.htmlDocument.GetElementbyId("Table_1");
             int newCounter = 0;
-            foreach (var node in headTable.ChildNodes.Nodes())
+            foreach (var node in table.ChildNodes.Nodes())
             {
                 if (node.InnerHtml == "")
                 {
@@ -51,9 +51,9 @@ namespace Bravora.Reporter
         /// </summary>
         public static void FillSecondTable(List<int> data)
         {
-            var headTable = DataBuilder.htmlDocument.GetElementbyId("Table_2");
+            var table = DataBuilder.htmlDocument.GetElementbyId("Table_2");
             int newCounter = 0;
-            foreach (var node in headTable.ChildNodes.Nodes())
+            foreach (var node in table.ChildNodes.Nodes())
             {
                 if (node.InnerHtml == "")
                 {
@@ -66,9 +66,9 @@ namespace Bravora.Reporter
 
         public static void FillThirdTable(List<object> data)
         {
-            var headTable = DataBuilder.htmlDocument.GetElementbyId("Table_3");
+            var table = DataBuilder.htmlDocument.GetElementbyId("Table_3");
             int newCounter = 0;
-            foreach (var node in headTable.ChildNodes.Nodes())
+            foreach (var node in table.ChildNodes.Nodes())
             {
                 if (node.InnerHtml == "")
                 {
@@ -81,9 +81,9 @@ namespace Bravora.Reporter
 
         public static void FillFourTable(List<object> data)
         {
-            var headTable = DataBuilder.htmlDocument.GetElementbyId("Table_4");
+            var table = DataBuilder.htmlDocument.GetElementbyId("Table_4");
             int newCounter = 0;
-            foreach (var node in headTable.ChildNodes.Nodes())
+            foreach (var node in table.ChildNodes.Nodes())
             {
                 if (node.InnerHtml == "")
                 {

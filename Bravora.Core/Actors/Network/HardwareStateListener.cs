@@ -15,9 +15,9 @@ namespace Bravora.Core.Actors.Network
         {
             this.listenAction = listenAction;
             Context.System.EventStream.Subscribe(Self,typeof(HardwareState));
-            Receive<HardwareState>(stare =>
+            Receive<HardwareState>(state =>
             {
-                this.listenAction(stare);
+                this.listenAction(state);
             });
         }
 
