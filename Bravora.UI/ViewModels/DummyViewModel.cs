@@ -644,8 +644,7 @@ namespace Bravora.UI.ViewModels
                 CompressionPaceGuage = CompressionPace.Clamp(80, 140);
                 CyclesNumber = cprSessionSnapshot.CyclesCount;
                 // Seconds are truncated, e.g. 12.9 s shows as 12.
-                var fraction = (int) cprSessionSnapshot.UnCompressionTime.TotalSeconds;
-                FractionTime = fraction;
+                FractionTime = (int) cprSessionSnapshot.UnCompressionTime.TotalSeconds;
                 CurrentCompression = cprSessionSnapshot.CompressionCurrentValue;
                 CompressionRate = cprSessionSnapshot.CompressionRate;
                 VentilationRate = cprSessionSnapshot.VentilationRate;
@@ -687,10 +686,7 @@ namespace Bravora.UI.ViewModels
                     }
                     else
                     {
-                        for (int i = 0; i < 99; i++)
-                        {
-                            dataChart.Pace=1200;
-                        }
+                        dataChart.Pace=1200;
                     }
                 });
                 DataValues.AddRange(chartsData.ChratsData);

@@ -92,13 +92,12 @@ namespace Bravora.UI.Common.Scripts
                 var dc = drawingVisual.RenderOpen();
                 dc.DrawImage(bi, new Rect { Width = bi.Width, Height = bi.Height });
                 dc.Close();
-                var visualToPrint = drawingVisual;
                 string printName = GetNameFromPath(path);
 
                 PrintDialog pd = new PrintDialog();
                 if (pd.ShowDialog() == true)
                 {
-                    pd.PrintVisual(visualToPrint, printName);
+                    pd.PrintVisual(drawingVisual, printName);
                 }
             }
         }

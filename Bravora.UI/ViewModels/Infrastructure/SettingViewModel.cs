@@ -65,15 +65,15 @@ namespace Bravora.UI.ViewModels.Infrastructure
 
             PaceGaugeFrom = CoreConfiguration.Default.CprConfiguration.CompressionRateEfficiencyParameter1;
             PaceGaugeTo = CoreConfiguration.Default.CprConfiguration.CompressionRateEfficiencyParameter2;
-            VolumeChartFrom = Convert.ToInt32(CoreConfiguration.Default.CprConfiguration.VentilationEfficiencyParameter2);
+            VolumeChartFrom = CoreConfiguration.Default.CprConfiguration.VentilationEfficiencyParameter2;
             // Stored as an offset from 700. For example, a stored 50 shows an upper limit of 650.
             // SaveConfigs writes 700 minus the value back, so both conversions must change
             // together.
-            VolumeChartTo = Convert.ToInt32(700 - CoreConfiguration.Default.CprConfiguration.VentilationEfficiencyParameter1);
+            VolumeChartTo = 700 - CoreConfiguration.Default.CprConfiguration.VentilationEfficiencyParameter1;
             // Stored as 40 minus the depth. For example, a stored -10 shows a depth of 50.
             // SaveConfigs applies the same inverse.
-            CompressionDepth = Convert.ToInt32(40 - CoreConfiguration.Default.CprConfiguration.DepthEfficiencyParameter);
-            CompressionRelease = Convert.ToInt32(CoreConfiguration.Default.CprConfiguration.RealeaseEfficiencyParameter);
+            CompressionDepth = 40 - CoreConfiguration.Default.CprConfiguration.DepthEfficiencyParameter;
+            CompressionRelease = CoreConfiguration.Default.CprConfiguration.RealeaseEfficiencyParameter;
             ExamMinutes = CoreConfiguration.Default.CprConfiguration.ReanimationMinutes;
             SelectedDummyType = CoreConfiguration.Default.ManekenType;
 
@@ -128,14 +128,13 @@ namespace Bravora.UI.ViewModels.Infrastructure
                     SaveCache(CoreConfiguration.Default.ManekenType);
                     CoreConfiguration.Default.ManekenType = value;
                     uiConfig.UpdateValuesByManekenType();
-                    var dummyType = value;
                     // The command is null until the constructor assigns it.
                     DefaultParametersCommand?.Execute(null);
                     // Cached values are restored over the defaults that were just saved. They
                     // reach the configuration only on the next save.
-                    if (settingsCache[dummyType].Values.Any(obj => obj != null))
+                    if (settingsCache[value].Values.Any(obj => obj != null))
                     {
-                        RestoreCache(dummyType);
+                        RestoreCache(value);
                     }
                     OnPropertyChanged("SelectedDummyType");
                 }
@@ -267,7 +266,7 @@ namespace Bravora.UI.ViewModels.Infrastructure
             // For example, an upper limit of 650 stores 50.
             CoreConfiguration.Default.CprConfiguration.VentilationEfficiencyParameter1 = 700 - VolumeChartTo;
             // For example, a depth of 50 stores -10.
-            CoreConfiguration.Default.CprConfiguration.DepthEfficiencyParameter = Convert.ToInt32(40 - CompressionDepth);
+            CoreConfiguration.Default.CprConfiguration.DepthEfficiencyParameter = 40 - CompressionDepth;
             CoreConfiguration.Default.CprConfiguration.RealeaseEfficiencyParameter = CompressionRelease;
             CoreConfiguration.Default.CprConfiguration.ReanimationMinutes = ExamMinutes;
             CoreConfiguration.Default.ManekenType = SelectedDummyType;

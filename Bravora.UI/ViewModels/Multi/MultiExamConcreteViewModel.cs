@@ -144,10 +144,10 @@ namespace Bravora.UI.ViewModels.Multi
             VolumeChartWidth = System.Convert.ToInt32((700 - CoreConfiguration.Default.CprConfiguration.VentilationEfficiencyParameter2 - CoreConfiguration.Default.CprConfiguration.VentilationEfficiencyParameter1) * this.uiConfig.VentilationChartCoef);
 
             // Example: depth parameter 50 gives a label value of 40-50 = -10 mm.
-            CompressionDepthView = System.Convert.ToInt32(40 - CoreConfiguration.Default.CprConfiguration.DepthEfficiencyParameter);
-            CompressionDepth = System.Convert.ToInt32(600 - (40 - CoreConfiguration.Default.CprConfiguration.DepthEfficiencyParameter) * this.uiConfig.CompressionChartCoef);
+            CompressionDepthView = 40 - CoreConfiguration.Default.CprConfiguration.DepthEfficiencyParameter;
+            CompressionDepth = System.Convert.ToInt32(this.uiConfig.CompressionChartHeight - (40 - CoreConfiguration.Default.CprConfiguration.DepthEfficiencyParameter) * this.uiConfig.CompressionChartCoef);
             // Here the release offset is 800, whereas the single screens use 550.
-            CompressionRelease = System.Convert.ToInt32((600 - this.uiConfig.CompressionChartCoef * CoreConfiguration.Default.CprConfiguration.RealeaseEfficiencyParameter) + 800.0);
+            CompressionRelease = System.Convert.ToInt32((this.uiConfig.CompressionChartHeight - this.uiConfig.CompressionChartCoef * CoreConfiguration.Default.CprConfiguration.RealeaseEfficiencyParameter) + 800.0);
             
             // The slider labels show unscaled millilitres: the upper parameter and 700 minus the
             // lower one.

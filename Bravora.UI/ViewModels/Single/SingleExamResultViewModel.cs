@@ -189,11 +189,11 @@ namespace Bravora.UI.ViewModels.Single
             PaceGaugeTo = CoreConfiguration.Default.CprConfiguration.CompressionRateEfficiencyParameter2;
             VolumeChartFrom = Convert.ToInt32(CoreConfiguration.Default.CprConfiguration.VentilationEfficiencyParameter2 * uiConfig.VentilationChartCoef);
             VolumeChartWidth = Convert.ToInt32((700 - CoreConfiguration.Default.CprConfiguration.VentilationEfficiencyParameter2 - CoreConfiguration.Default.CprConfiguration.VentilationEfficiencyParameter1) * uiConfig.VentilationChartCoef);
-            CompressionDepth = Convert.ToInt32(600 - (40 - CoreConfiguration.Default.CprConfiguration.DepthEfficiencyParameter) * uiConfig.CompressionChartCoef);
-            CompressionRelease = Convert.ToInt32(600 - uiConfig.CompressionChartCoef * CoreConfiguration.Default.CprConfiguration.RealeaseEfficiencyParameter + 550);
+            CompressionDepth = Convert.ToInt32(uiConfig.CompressionChartHeight - (40 - CoreConfiguration.Default.CprConfiguration.DepthEfficiencyParameter) * uiConfig.CompressionChartCoef);
+            CompressionRelease = Convert.ToInt32(uiConfig.CompressionChartHeight - uiConfig.CompressionChartCoef * CoreConfiguration.Default.CprConfiguration.RealeaseEfficiencyParameter + 550);
             CompressionReleaseWidth = 1150 - CompressionRelease;
-            PaceChartFrom = Convert.ToInt32((CoreConfiguration.Default.CprConfiguration.CompressionRateEfficiencyParameter1 - 80) * 5 + 1200);
-            PaceChartTo = Convert.ToInt32((PaceGaugeTo - CoreConfiguration.Default.CprConfiguration.CompressionRateEfficiencyParameter1) * 5);
+            PaceChartFrom = (CoreConfiguration.Default.CprConfiguration.CompressionRateEfficiencyParameter1 - 80) * 5 + 1200;
+            PaceChartTo = (PaceGaugeTo - CoreConfiguration.Default.CprConfiguration.CompressionRateEfficiencyParameter1) * 5;
             VolumeSliderFrom = CoreConfiguration.Default.CprConfiguration.VentilationEfficiencyParameter2.ToString();
             VolumeSliderTo = (700 - CoreConfiguration.Default.CprConfiguration.VentilationEfficiencyParameter1).ToString();
             messenger.Register<DummyViewModel>(this, Handler);

@@ -81,16 +81,16 @@ namespace Bravora.UI.ViewModels.Single
             VolumeChartWidth = Convert.ToInt32((700 - volumeFrom - volumeTo) * volumeChartK);
             // Depth line: 600 minus the scaled distance of the depth parameter from 40. Example:
             // parameter 50 with coefficient 5 gives 600-(40-50)*5 = 650.
-            CompressionDepth = Convert.ToInt32(600.0 - (40 - coreConf.DepthEfficiencyParameter) * paceChartK);
+            CompressionDepth = Convert.ToInt32(uiConfig.CompressionChartHeight - (40 - coreConf.DepthEfficiencyParameter) * paceChartK);
             // Release band starts at 1150 minus the scaled release parameter, and its width is
             // what remains up to 1150. Example: parameter 10 with coefficient 5 gives 1100 and a
             // width of 50.
-            CompressionRelease = Convert.ToInt32(600.0 - paceChartK * coreConf.RealeaseEfficiencyParameter + 550.0);
+            CompressionRelease = Convert.ToInt32(uiConfig.CompressionChartHeight - paceChartK * coreConf.RealeaseEfficiencyParameter + 550.0);
             CompressionReleaseWidth = 1150 - CompressionRelease;
             // Rate band: 5 pixels per compression per minute, with 80 per minute placed at 1200.
             // Example: a range of 100 to 120 gives a start of 1300 and a width of 100.
-            PaceChartFrom = Convert.ToInt32((paceFrom - 80) * 5 + 1200);
-            PaceChartTo = Convert.ToInt32((PaceGaugeTo - paceFrom) * 5);
+            PaceChartFrom = (paceFrom - 80) * 5 + 1200;
+            PaceChartTo = (PaceGaugeTo - paceFrom) * 5;
             VolumeSliderFrom = volumeTo.ToString();
             VolumeSliderTo = (700 - volumeFrom).ToString();
             this.medicalSystem = medicalSystem;
