@@ -128,14 +128,14 @@ namespace Bravora.Domain.Snapshot
 
             // The input is clamped to 40..70 before the polynomial, so any fraction outside that
             // range scores the same as its nearest bound.
-            var Tsrr = fraction.Clamp(40, 70);
+            var clampedFraction = fraction.Clamp(40, 70);
             return
                 -21597.4805194 +
-                2099.6599999961204 * Tsrr -
-                80.38727272712245 * Tsrr.Pow(2) +
-                1.5123333333304254 * Tsrr.Pow(3) -
-                0.01396363636360826 * Tsrr.Pow(4) +
-                0.00005066666666655829 * Tsrr.Pow(5);
+                2099.6599999961204 * clampedFraction -
+                80.38727272712245 * clampedFraction.Pow(2) +
+                1.5123333333304254 * clampedFraction.Pow(3) -
+                0.01396363636360826 * clampedFraction.Pow(4) +
+                0.00005066666666655829 * clampedFraction.Pow(5);
 
         }
 

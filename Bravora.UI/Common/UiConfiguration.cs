@@ -59,10 +59,10 @@ namespace Bravora.UI.Common
         /// </summary>
         public void UpdateValuesByManekenType()
         {
-            var caffee = CoreConfiguration.Default;
+            var config = CoreConfiguration.Default;
             var isAdult = CoreConfiguration.Default.ManekenType == ManekenType.Adult;
-            CompressionSliderRange = isAdult ? caffee.CompressionSliderRangeAdult : caffee.CompressionSliderRangeBaby;
-            VentilationSliderRange = isAdult ? caffee.VentilationSliderRangeAdult : caffee.VentilationSliderRangeBaby;
+            CompressionSliderRange = isAdult ? config.CompressionSliderRangeAdult : config.CompressionSliderRangeBaby;
+            VentilationSliderRange = isAdult ? config.VentilationSliderRangeAdult : config.VentilationSliderRangeBaby;
         }
     }
 }

@@ -74,8 +74,8 @@ namespace Bravora.Core.Actors.Network
         /// </summary>
         private void ParceSingle()
         {
-            const int inbetweenLength = BytesPerManeken + 2;
-            if (_buffer.Count < inbetweenLength)
+            const int frameLength = BytesPerManeken + 2;
+            if (_buffer.Count < frameLength)
             {
                 Sender.Tell(new ManekensDataMessage(new List<ManekenData>()));
                 return;
@@ -83,18 +83,18 @@ namespace Bravora.Core.Actors.Network
 
             // Every complete frame gets its own reply. An empty list follows at the end, so the
             // sender may receive several messages for one Ask.
-            while (!(_buffer.Count < inbetweenLength))
+            while (!(_buffer.Count < frameLength))
             {
-                var inbetween = new byte[inbetweenLength];
-                for (var i = 0; i < inbetweenLength; i++)
-                    inbetween[i] = _buffer.Dequeue();
+                var frame = new byte[frameLength];
+                for (var i = 0; i < frameLength; i++)
+                    frame[i] = _buffer.Dequeue();
 
                 // A frame that includes its own checksum byte is valid when the total checksum
                 // comes to zero.
-                if (CrcHelper.ComputeChecksum8(inbetween) != 0)
+                if (CrcHelper.ComputeChecksum8(frame) != 0)
                     continue;
 
-                var data = _dataCreatingFunc(inbetween.Skip(1).Take(BytesPerManeken).ToArray());
+                var data = _dataCreatingFunc(frame.Skip(1).Take(BytesPerManeken).ToArray());
                 var manekenDatas = new List<ManekenData>(ManekenCount);
                 // Builds a list of six entries. The decoded mannequin sits at its Id position
                 // (1..6) and the rest are zeroed placeholders. If the Id is outside 1..6, the list

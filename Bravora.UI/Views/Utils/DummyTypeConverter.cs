@@ -34,10 +34,10 @@ namespace Bravora.UI.Views.Utils
             if ((DummyTypeConverterMode) parameter == DummyTypeConverterMode.Single)
             {
                 // A type missing from the dictionary throws KeyNotFoundException.
-                return WhatIsTheLanguage(Eng) ? value : translations[(ManekenType) value];
+                return IsLanguage(Eng) ? value : translations[(ManekenType) value];
             }
 
-            return WhatIsTheLanguage(Eng)
+            return IsLanguage(Eng)
                 ? value
                 : ((IEnumerable<ManekenType>) value).Select(e => translations[e]);
         }
@@ -47,12 +47,12 @@ namespace Bravora.UI.Views.Utils
         {
             // Reverse lookup by Russian name; an unknown string makes First throw
             // InvalidOperationException.
-            return WhatIsTheLanguage(Eng)
+            return IsLanguage(Eng)
                 ? value
                 : translations.First(t => t.Value == (String) value).Key;
         }
         
-        private bool WhatIsTheLanguage(string lang)=>  CoreConfiguration.Default.Language.Contains(lang);
+        private bool IsLanguage(string lang)=>  CoreConfiguration.Default.Language.Contains(lang);
         
     }
 }
